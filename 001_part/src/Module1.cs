@@ -56,7 +56,7 @@ internal partial class Module1
         [SuppressUnmanagedCodeSecurity]
         public static extern unsafe void* _getFiberPtrId();
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="_amsg_exit")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern void _amsg_exit(int p0);
@@ -65,117 +65,118 @@ internal partial class Module1
         [SuppressUnmanagedCodeSecurity]
         public static extern void __security_init_cookie();
 
-        [DllImport("", CallingConvention = CallingConvention.StdCall, SetLastError = true, EntryPoint ="")]
+        [DllImport("kernel32", CallingConvention = CallingConvention.StdCall, SetLastError = true, EntryPoint ="Sleep")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern void Sleep(uint p0);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
-        [SuppressUnmanagedCodeSecurity]
-        [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern void ThrowModuleLoadException(string p0, Exception p1);
+        public static void ThrowModuleLoadException(string p0, Exception p1)
+        {
+            throw new Exception(p0, p1);
+        }
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
-        [SuppressUnmanagedCodeSecurity]
-        [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern void ThrowModuleLoadException(string p0);
+        public static void ThrowModuleLoadException(string p0)
+        {
+            throw new Exception(p0);
+        }
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
-        [SuppressUnmanagedCodeSecurity]
-        [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern void ThrowModuleLoadFailure();
+        public static void ThrowModuleLoadFailure()
+        {
+            throw new Exception("The C++ module failed to load.");
+        }
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
-        [SuppressUnmanagedCodeSecurity]
-        [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern void ThrowNestedModuleLoadException(Exception p0, Exception p1);
+        public static void ThrowNestedModuleLoadException(Exception p0, Exception p1)
+        {
+            throw new Exception((p1 != null) ? p1.Message : "The C++ module failed to load while handling an earlier failure.", p0);
+        }
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
-        [SuppressUnmanagedCodeSecurity]
-        [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern void RegisterModuleUninitializer(EventHandler p0);
+        public static void RegisterModuleUninitializer(EventHandler p0)
+        {
+            AppDomain.CurrentDomain.DomainUnload += p0;
+            AppDomain.CurrentDomain.ProcessExit += p0;
+        }
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="_cexit")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern void _cexit();
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="_encode_pointer")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe void* _encode_pointer(void* p0);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="_decode_pointer")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe void* _decode_pointer(void* p0);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="_encoded_null")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe void* _encoded_null();
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="__FrameUnwindFilter")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="malloc")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe void* @new(uint p0);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="fclose")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe int fclose(_iobuf* p0);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="fwrite")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe uint fwrite(void* p0, uint p1, uint p2, _iobuf* p3);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="free")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe void delete(void* p0);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="fread")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe uint fread(void* p0, uint p1, uint p2, _iobuf* p3);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="memset")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe void* memset(void* p0, int p1, uint p2);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="fopen")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe _iobuf* fopen(sbyte* p0, sbyte* p1);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="strncpy")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe sbyte* strncpy(sbyte* p0, sbyte* p1, uint p2);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="strcpy")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe sbyte* strcpy(sbyte* p0, sbyte* p1);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="rewind")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe void rewind(_iobuf* p0);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="strlen")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe uint strlen(sbyte* p0);
 
-        [DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="")]
+        [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="strncmp")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         public static extern unsafe int strncmp(sbyte* p0, sbyte* p1, uint p2);
@@ -1117,11 +1118,11 @@ internal partial class Module1
             }
             else
             {
-                for (int num = position; num < *((int*) ((byte*) databasePointer + 12)); num++)
+                for (int num = position; num < *((int*) ((byte*) databasePointer + 12)) - 1; num++)
                 {
                     SwapWiFiElement(databasePointer, num, num + 1);
                 }
-                EraseWiFiElement(databasePointer, *((int*) ((byte*) databasePointer + 12)));
+                EraseWiFiElement(databasePointer, *((int*) ((byte*) databasePointer + 12)) - 1);
                 *((int*) ((byte*) databasePointer + 12)) = *((int*) ((byte*) databasePointer + 12)) - 1;
                 WriteWiFiProfileList(databasePointer);
                 WriteWiFiProfileLog(databasePointer);
@@ -1164,6 +1165,20 @@ internal partial class Module1
 
     internal unsafe static void WriteWiFiProfileList(VANetworkProfileDatabase* databasePointer)
     {
+        _iobuf* file = OpenDatabaseFile(g_pcPathofWiFiDatabase, 'w');
+        if (file == null)
+        {
+            return;
+        }
+        VAWirelessType sWiFi;
+        fwrite((void*) ((byte*) databasePointer + 12), 4, 1, file);
+        for (int num = 0; num < *((int*) ((byte*) databasePointer + 12)); num++)
+        {
+            sWiFi = *((VAWirelessType*) ((byte*) databasePointer + 0x10 + (num * 0xa9)));
+            ScrambleWiFiKey(databasePointer, &sWiFi);
+            fwrite((void*) &sWiFi, 0xa9, 1, file);
+        }
+        fclose(file);
     }
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode m_setSizeofWWanDatabase(VANetworkProfileDatabase* databasePointer, int nSizeofWWanDatabase)
@@ -1335,11 +1350,11 @@ internal partial class Module1
             }
             else
             {
-                for (int num = position; num < *((int*) ((byte*) databasePointer + 0x8424)); num++)
+                for (int num = position; num < *((int*) ((byte*) databasePointer + 0x8424)) - 1; num++)
                 {
                     SwapWWanElement(databasePointer, num, num + 1);
                 }
-                EraseWWanElement(databasePointer, *((int*) ((byte*) databasePointer + 0x8424)));
+                EraseWWanElement(databasePointer, *((int*) ((byte*) databasePointer + 0x8424)) - 1);
                 *((int*) ((byte*) databasePointer + 0x8424)) = *((int*) ((byte*) databasePointer + 0x8424)) - 1;
                 WriteWWanProfileList(databasePointer);
                 WriteWWanProfileLog(databasePointer);
@@ -1378,5 +1393,13 @@ internal partial class Module1
 
     internal unsafe static void WriteWWanProfileList(VANetworkProfileDatabase* databasePointer)
     {
+        _iobuf* file = OpenDatabaseFile(g_pcPathofWWanDatabase, 'w');
+        if (file == null)
+        {
+            return;
+        }
+        fwrite((void*) ((byte*) databasePointer + 0x8424), 4, 1, file);
+        fwrite((void*) ((byte*) databasePointer + 0x8428), 0x115, (uint) *((int*) ((byte*) databasePointer + 0x8424)), file);
+        fclose(file);
     }
 }
