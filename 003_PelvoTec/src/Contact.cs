@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Outlook;
-using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using Outlook = Microsoft.Office.Interop.Outlook;
 using System.Text;
 using Outlook2007WinFormsApp;
@@ -602,7 +601,7 @@ namespace PelvoTec
 
                 if (inexchUser.Manager != null)
                 {
-                    buf.AppendFormat("X-MS-MANAGER:{0}\n", inexchUser.Manager.ToString());
+                    buf.AppendFormat("X-MS-MANAGER:{0}\n", inexchUser.Manager.Name);
                 }
 
                 if (inexchUser.AssistantName != null)

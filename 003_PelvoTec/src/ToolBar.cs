@@ -28,6 +28,29 @@ namespace PelvoTec
 		}
 
         /// <summary>
+        /// Adds the toolbar with the Mail, Calendar, Contact and Task buttons, each Click hooked to
+        /// its handler. Only the Mail button has a picture.
+        /// </summary>
+        public void AddToolBar(CommandBars commandBars)
+        {
+            PIMToolBar = commandBars.Add("PridaLin SYNC", MsoBarPosition.msoBarTop, false, true);
+            ButtonMail = AddButton("Mail", MailButtonClick);
+            ButtonMail.Picture = getImage();
+            ButtonCalendar = AddButton("Calendar", CalendarButtonClick);
+            ButtonContact = AddButton("Contact", ContactButtonClick);
+            ButtonTask = AddButton("Task", TaskButtonClick);
+            PIMToolBar.Visible = true;
+        }
+
+        private CommandBarButton AddButton(string caption, _CommandBarButtonEvents_ClickEventHandler clickHandler)
+        {
+            CommandBarButton button = (CommandBarButton)PIMToolBar.Controls.Add(MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
+            button.Caption = caption;
+            button.Click += clickHandler;
+            return button;
+        }
+
+        /// <summary>
         /// Mail generation is timed and the elapsed time is shown in a message box. bIsFirstRun is
         /// cleared only after generation returns.
         /// </summary>
