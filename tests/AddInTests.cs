@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -44,7 +45,7 @@ namespace Enterprise.Tests
         // Runs the call while a timer closes every message box it opens, and counts them.
         private static int ClosingMessageBoxes(Action call)
         {
-            int closed = 0;
+            HashSet<Form> closed = new HashSet<Form>();
             using (Timer timer = new Timer { Interval = 50 })
             {
                 timer.Tick += (sender, e) =>
@@ -52,13 +53,13 @@ namespace Enterprise.Tests
                     foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(form => !(form is MessageForm)).ToList())
                     {
                         form.Close();
-                        closed++;
+                        closed.Add(form);
                     }
                 };
                 timer.Start();
                 call();
             }
-            return closed;
+            return closed.Count;
         }
 
         private void Start()
