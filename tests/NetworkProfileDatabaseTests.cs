@@ -254,7 +254,7 @@ namespace Enterprise.Tests
         }
 
         [Fact]
-        public void DeletingFromAFullWiFiListLeavesTheWWanListAlone()
+        public void DeletingFromAFullListStaysInsideIt()
         {
             VAWWanType one = WWan(1);
             Module1.addWWanProfile(&one);
@@ -271,6 +271,18 @@ namespace Enterprise.Tests
             Assert.Equal(1u, count);
             VAWWanType two = WWan(2);
             Assert.Equal(_tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success, Module1.addWWanProfile(&two));
+
+            for (int id = 3; id <= 20; id++)
+            {
+                VAWWanType wwan = WWan(id);
+                Module1.addWWanProfile(&wwan);
+            }
+            Module1.deleteWWanProfile(&one);
+            Module1.getWWanProfileNum(&count);
+            Assert.Equal(19u, count);
+            // Freeing the database finds the heap past its end intact.
+            Module1.deinitNetworkProfileDatabase();
+            Module1.initNetworkProfileDatabase();
         }
     }
 }

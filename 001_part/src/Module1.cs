@@ -890,7 +890,7 @@ internal partial class Module1
         }
         else
         {
-            num = 0;
+            num = -1;
         }
         return num;
     }
