@@ -42,9 +42,9 @@ namespace Enterprise.Tests
             using (MessageForm form = new MessageForm("Sync Calendar", "", 3, 0))
             {
                 ProgressBar bar = (ProgressBar)Find(form, "StatusProgressBar");
-                Assert.Equal(1, bar.Value);
+                Assert.Equal(0, bar.Value);
                 form.updateCurrentProgressNumber();
-                Assert.Equal(2, bar.Value);
+                Assert.Equal(1, bar.Value);
                 for (int i = 0; i < 5; i++)
                 {
                     form.updateCurrentProgressNumber();
@@ -114,6 +114,9 @@ namespace Enterprise.Tests
                 string shown = Find(form, "CurrentFolderLabel").Text.Split('\n')[1];
                 Assert.Equal("Exporting: \\\\Mailbox - Someone\\...\\...\\Quarterly reports\\Final", shown);
                 Assert.True(shown.Length - "Exporting: \\".Length <= 50);
+
+                form.updateMessage(1, "\\\\" + new string('x', 60));
+                Assert.Equal("Exporting: \\\\" + new string('x', 60), Find(form, "CurrentFolderLabel").Text.Split('\n')[1]);
             }
         }
     }

@@ -106,7 +106,7 @@ namespace Outlook2007WinFormsApp {
                                                 requestedDays + days;
                 }
                 else {
-                    this.RequestedLabel.Text = max + exportMailCount + "mails";
+                    this.RequestedLabel.Text = max + exportMailCount + " mails";
                 }
             }
             else {
@@ -124,9 +124,8 @@ namespace Outlook2007WinFormsApp {
                 this.StatusProgressBar.Maximum = totalItemNum;
             }
 
-            // Value must lie between Minimum and Maximum, so a Maximum of 0 makes this throw, and
-            // the constructor's catch shows that exception. The bar therefore starts one step in.
-            StatusProgressBar.Value = 1;
+            // The bar starts empty: each caller steps it once per item or folder done.
+            StatusProgressBar.Value = 0;
             StatusProgressBar.Step = 1;
 
             this.ProgressLabel.Location = new System.Drawing.Point(this.StatusProgressBar.Location.X, this.StatusProgressBar.Location.Y + 25);
@@ -174,6 +173,7 @@ namespace Outlook2007WinFormsApp {
         /// Replaces path segments with "..." from the second one onward, one per pass, until the
         /// rebuilt text is 50 characters or fewer. The first segment is always kept. For example,
         /// "\a\b\c" becomes "\a\...\c" after one pass.
+        /// A path with no segment left to replace comes back as its segments, e.g. one long name.
         /// </summary>
         private string trimString(string path) {
 			string pathCopy = path;
@@ -201,7 +201,7 @@ namespace Outlook2007WinFormsApp {
                     break;
                 }
             }                
-            return builder.ToString();
+            return (builder != null) ? builder.ToString() : "\\" + String.Join("\\", array);
         }
 
         /// <summary>
