@@ -349,15 +349,11 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class Attachments : List<Attachment>
     {
-        // Numbered from 1, as in Outlook.
-        public new Attachment this[int Index]
-        {
-            get { return base[Index - 1]; }
-        }
     }
 
     public class Attachment
     {
+        public string FileName { get; set; }
         public byte[] Contents { get; set; }
 
         public void SaveAsFile(string Path)
@@ -459,9 +455,14 @@ namespace Microsoft.Office.Interop.Outlook
 
         public void AddPicture(string Path)
         {
-            Attachments.Add(new Attachment { Contents = File.ReadAllBytes(Path) });
+            Attachments.Add(new Attachment { FileName = "ContactPicture.jpg", Contents = File.ReadAllBytes(Path) });
             HasPicture = true;
         }
+    }
+
+    // A distribution list, which a contacts folder holds beside its contacts.
+    public class DistListItem : OutlookItem
+    {
     }
 
     public class AddressList

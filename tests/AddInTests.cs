@@ -113,6 +113,7 @@ namespace Enterprise.Tests
         [Fact]
         public void TheContactButtonExportsEveryContact()
         {
+            contacts.Items.Add(new DistListItem());
             ContactItem ann = Contact("Ann", "Lee");
             Start();
             Click("Contact");
@@ -286,22 +287,35 @@ namespace Enterprise.Tests
             pattern.DayOfWeekMask = OlDaysOfWeek.olMonday;
             pattern.Exceptions.Add(new Microsoft.Office.Interop.Outlook.Exception { OriginalDate = new DateTime(2030, 1, 14, 9, 0, 0, DateTimeKind.Utc), Deleted = true });
             AppointmentItem moved = new AppointmentItem { Subject = "Standup later", Start = new DateTime(2030, 1, 21, 10, 0, 0, DateTimeKind.Utc), End = new DateTime(2030, 1, 21, 10, 15, 0, DateTimeKind.Utc) };
+            // As in Outlook, a changed occurrence is recurring too.
+            moved.GetRecurrencePattern().RecurrenceType = OlRecurrenceType.olRecursWeekly;
             pattern.Exceptions.Add(new Microsoft.Office.Interop.Outlook.Exception { OriginalDate = new DateTime(2030, 1, 21, 9, 0, 0, DateTimeKind.Utc), AppointmentItem = moved });
             calendar.Items.Add(weekly);
 
             string content = Stored("Content", "Calendar", weekly.EntryID + ".ics");
             Assert.Contains("RRULE:FREQ=WEEKLY;BYDAY=MO\nEXDATE:20300114T090000Z, 20300121T090000Z\nEND:VEVENT\n", content);
-            Assert.Contains("BEGIN:VEVENT\nUID:" + moved.EntryID + "\nDTSTART;VALUE=DATE:20300121T100000Z\n", content);
+            Assert.Contains("BEGIN:VEVENT\nUID:" + moved.EntryID + "\nDTSTART:20300121T100000Z\n", content);
             Assert.Equal(1, content.Split('\n').Count(line => line.StartsWith("RRULE:")));
             Assert.Equal(2, content.Split('\n').Count(line => line == "BEGIN:VEVENT"));
             Assert.EndsWith("END:VEVENT\nEND:VCALENDAR\n", content);
+            string evoSeries = Stored("Evolution", "Calendar", weekly.EntryID + ".ics");
+            Assert.Contains("\nDTSTAMP:", evoSeries);
+            Assert.Contains("\nDTSTART:20300107T090000Z\n", evoSeries);
+            Assert.Contains("\nLAST-MODIFIED:", evoSeries);
+            Assert.Equal(1, evoSeries.Split('\n').Count(line => line.StartsWith("RRULE:")));
 
+            // A time zone ahead of UTC keeps the all-day date.
+            string zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
             AppointmentItem holiday = new AppointmentItem { Subject = "Holiday", AllDayEvent = true, Start = new DateTime(2030, 3, 1), End = new DateTime(2030, 3, 2) };
             holiday.GetRecurrencePattern().RecurrenceType = OlRecurrenceType.olRecursYearly;
             calendar.Items.Add(holiday);
             Assert.Contains("DTSTART;VALUE=DATE:20300301\nDTEND;VALUE=DATE:20300302\n", Stored("Content", "Calendar", holiday.EntryID + ".ics"));
             string evo = Stored("Evolution", "Calendar", holiday.EntryID + ".ics");
-            Assert.Contains("DTSTART;VALUE=DATE:", evo);
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+            Assert.Contains("DTSTART;VALUE=DATE:20300301\n", evo);
             Assert.DoesNotContain("DTEND", evo);
         }
 

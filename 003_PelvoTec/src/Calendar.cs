@@ -310,8 +310,8 @@ namespace PelvoTec
 				else
 				{
 					// Timed events are converted to UTC and carry a Z suffix.
-					sbEventStr.AppendFormat("DTSTART;VALUE=DATE:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.Start.ToUniversalTime()); 
-					sbEventStr.AppendFormat("DTEND;VALUE=DATE:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.End.ToUniversalTime());
+					sbEventStr.AppendFormat("DTSTART:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.Start.ToUniversalTime()); 
+					sbEventStr.AppendFormat("DTEND:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.End.ToUniversalTime());
 				}
 				
 				if(inCalendarItem.BusyStatus == OlBusyStatus.olFree)
@@ -403,8 +403,8 @@ namespace PelvoTec
 		
         /// <summary>
         /// The EvoContent variant: the UID carries an "@(none)" suffix, DTSTAMP, CREATED and
-        /// LAST-MODIFIED lines are added, and SEQUENCE is 2. Unlike GenerateEventString it writes
-        /// recurrence regardless of bIncludeRecurring.
+        /// LAST-MODIFIED lines are added, and SEQUENCE is 2. As in GenerateEventString, exception
+        /// occurrences pass bIncludeRecurring false so their RRULE and EXDATE are not repeated.
         /// </summary>
         public void GenerateEvoEventString(AppointmentItem inCalendarItem, ref StringBuilder sbEventStr, bool bIncludeRecurring)
         {
@@ -416,21 +416,20 @@ namespace PelvoTec
                 sbEventStr.AppendFormat("UID:{0}@(none)\n", inCalendarItem.EntryID);
 				if(inCalendarItem.AllDayEvent)
 				{
-					sbEventStr.AppendFormat("DTSTAMP;{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.CreationTime.ToUniversalTime()); 
-					// Here all-day dates are converted to UTC before formatting, so in time zones
-					// ahead of UTC the written date can fall on the previous day.
-					sbEventStr.AppendFormat("DTSTART;VALUE=DATE:{0:yyyyMMdd}\n", inCalendarItem.Start.ToUniversalTime());
+					sbEventStr.AppendFormat("DTSTAMP:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.CreationTime.ToUniversalTime()); 
+					// All-day dates are formatted from local Start and End, as in GenerateEventString.
+					sbEventStr.AppendFormat("DTSTART;VALUE=DATE:{0:yyyyMMdd}\n", inCalendarItem.Start);
 				    // A recurring all-day event gets no DTEND.
 				    if(!inCalendarItem.IsRecurring)
                     {
-					    sbEventStr.AppendFormat("DTEND;VALUE=DATE:{0:yyyyMMdd}\n", inCalendarItem.End.ToUniversalTime());
+					    sbEventStr.AppendFormat("DTEND;VALUE=DATE:{0:yyyyMMdd}\n", inCalendarItem.End);
                     }
 				}
 				else
 				{
-					sbEventStr.AppendFormat("DTSTAMP;{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.CreationTime.ToUniversalTime()); 
-					sbEventStr.AppendFormat("DTSTART;VALUE=DATE:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.Start.ToUniversalTime()); 
-					sbEventStr.AppendFormat("DTEND;VALUE=DATE:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.End.ToUniversalTime());
+					sbEventStr.AppendFormat("DTSTAMP:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.CreationTime.ToUniversalTime()); 
+					sbEventStr.AppendFormat("DTSTART:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.Start.ToUniversalTime()); 
+					sbEventStr.AppendFormat("DTEND:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.End.ToUniversalTime());
 				}
 				
 				if(inCalendarItem.BusyStatus == OlBusyStatus.olFree)
@@ -471,7 +470,7 @@ namespace PelvoTec
 					sbEventStr.Append("CLASS:PRIVATE\n");
 				}
 				
-				if(inCalendarItem.IsRecurring)
+				if(inCalendarItem.IsRecurring && bIncludeRecurring)
 				{
 					recurPattern = inCalendarItem.GetRecurrencePattern();
                     
@@ -494,8 +493,8 @@ namespace PelvoTec
                         exAdd.ToString();
                     }
 				}
-				sbEventStr.AppendFormat("CREATED;{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.CreationTime.ToUniversalTime()); 
-				sbEventStr.AppendFormat("LAST-MODIFIED;{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.LastModificationTime.ToUniversalTime()); 
+				sbEventStr.AppendFormat("CREATED:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.CreationTime.ToUniversalTime()); 
+				sbEventStr.AppendFormat("LAST-MODIFIED:{0:yyyyMMdd}T{0:HHmmss}Z\n", inCalendarItem.LastModificationTime.ToUniversalTime()); 
 				
 				sbEventStr.Append("END:VEVENT\n");
 			}
@@ -618,12 +617,13 @@ namespace PelvoTec
         /// </summary>
         public void GenerateDataFromItems()
         {
+            Outlook2007WinFormsApp.MessageForm progressBarForm = null;
             try
             {
                 int progressMaximumValue = objItems.Count;
                 if(progressMaximumValue == 0) return;
 
-                Outlook2007WinFormsApp.MessageForm progressBarForm = new Outlook2007WinFormsApp.MessageForm("PridaLin SYNC Calendar", "",progressMaximumValue,0);            
+                progressBarForm = new Outlook2007WinFormsApp.MessageForm("PridaLin SYNC Calendar", "",progressMaximumValue,0);            
                 progressBarForm.Show();
 
                 foreach (AppointmentItem calendarItem in objItems)
@@ -648,11 +648,15 @@ namespace PelvoTec
                     progressBarForm.Redraw();
                 }
 
-                // The form is not disposed if an exception breaks out of the loop.
                 progressBarForm.Dispose();
             }
             catch(Exception e)
             {
+                // An exception out of the loop still closes the form.
+                if(progressBarForm != null)
+                {
+                    progressBarForm.Dispose();
+                }
                 if(m_bDebugMsg == true)
                 {
                     MessageBox.Show(e.Message);

@@ -229,7 +229,7 @@ namespace PelvoTec
                 // Same "no date" value as the birthday check.
                 if (inContactItem.Anniversary.CompareTo(new DateTime(4501, 1, 1)) != 0)
                 {
-                    buf.AppendFormat("XMS-ANNIVERSARY:{0:yyyyMMdd}\n", inContactItem.Anniversary);
+                    buf.AppendFormat("X-MS-ANNIVERSARY:{0:yyyyMMdd}\n", inContactItem.Anniversary);
                 }
 
                 if (inContactItem.Email1Address != null)
@@ -259,11 +259,17 @@ namespace PelvoTec
 
                 // The picture is saved beside the store output as "<EntryID>.jpg" and the card
                 // only refers to that file name. EntryID is used so that each contact gets a
-                // separate file. Interop collections count from 1, so [1] is the first attachment.
+                // separate file. The picture is the attachment Outlook names ContactPicture.jpg.
                 if (inContactItem.HasPicture == true)
                 {
                     string picturePath = objDBM.GetOutputPath() + inContactItem.EntryID + ".jpg";
-                    inContactItem.Attachments[1].SaveAsFile(picturePath);
+                    foreach (Outlook.Attachment attachment in inContactItem.Attachments)
+                    {
+                        if (attachment.FileName == "ContactPicture.jpg")
+                        {
+                            attachment.SaveAsFile(picturePath);
+                        }
+                    }
 
                     buf.AppendFormat("PHOTO;VALUE=uri:{0}\n", inContactItem.EntryID + ".jpg");
                 }
@@ -485,7 +491,7 @@ namespace PelvoTec
 
                 if (inContactItem.Anniversary.CompareTo(new DateTime(4501, 1, 1)) != 0)
                 {
-                    buf.AppendFormat("XMS-ANNIVERSARY:{0:yyyyMMdd}\n", inContactItem.Anniversary);
+                    buf.AppendFormat("X-MS-ANNIVERSARY:{0:yyyyMMdd}\n", inContactItem.Anniversary);
                 }
 
                 if (inContactItem.Email1Address != null)
@@ -702,6 +708,7 @@ namespace PelvoTec
         {
             
             String title ="PridaLin SYNC Contact";
+            MessageForm msgF = null;
             try
             {
                 // The store is emptied first so that contacts deleted since the last run do not
@@ -711,11 +718,15 @@ namespace PelvoTec
                 // With an empty folder, no progress window is opened and the store is left empty.
                 if (itemCount != 0)
                 {
-                    MessageForm msgF = new MessageForm(title, "", itemCount, 0);
+                    msgF = new MessageForm(title, "", itemCount, 0);
                     msgF.Show();
-                    // Each item is cast to ContactItem by the foreach loop.
-                    foreach (Outlook.ContactItem itm in objItems)
+                    // A distribution list in the folder is no contact and is passed over.
+                    foreach (object item in objItems)
                     {
+                        if (!(item is Outlook.ContactItem itm))
+                        {
+                            continue;
+                        }
                         // The same data object is refilled for every item. All three fields are
                         // set before AddItemToDBM, so no value carries over from the previous
                         // contact.
@@ -733,6 +744,11 @@ namespace PelvoTec
             }
             catch (System.Exception ex)
             {
+                // An exception out of the loop still closes the form.
+                if (msgF != null)
+                {
+                    msgF.Dispose();
+                }
                 if (m_bDebugMsg == true)
                 {
                     System.Windows.Forms.MessageBox.Show(ex.Message);

@@ -48,13 +48,14 @@ namespace PelvoTec
         public void GenerateDataFromItems()
         {
             String title = "PridaLin SYNC Task";
+            MessageForm msgF = null;
             try
             {
                 objDBM.RemoveAllItem();
                 int itemCount = objItems.Count;
                 if (itemCount != 0)
                 {
-                    MessageForm msgF = new MessageForm(title, "", itemCount, 0);
+                    msgF = new MessageForm(title, "", itemCount, 0);
                     msgF.Show();
                     foreach (TaskItem itm in objItems)
                     {
@@ -71,6 +72,11 @@ namespace PelvoTec
             }
             catch (System.Exception ex)
             {
+                // An exception out of the loop still closes the form.
+                if (msgF != null)
+                {
+                    msgF.Dispose();
+                }
                 if (m_bDebugMsg == true)
                 {
                     System.Windows.Forms.MessageBox.Show(ex.Message);

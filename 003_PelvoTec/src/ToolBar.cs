@@ -91,9 +91,11 @@ namespace PelvoTec
             try
             {
                 System.Drawing.Icon icon = Properties.Resources.mail;
-                ImageList imageList = new System.Windows.Forms.ImageList();
-                imageList.Images.Add(icon);
-                image = ConvertImage.Convert(imageList.Images[0]);
+                using (ImageList imageList = new System.Windows.Forms.ImageList())
+                {
+                    imageList.Images.Add(icon);
+                    image = ConvertImage.Convert(imageList.Images[0]);
+                }
             }
             catch(Exception e)
             {
@@ -109,9 +111,11 @@ namespace PelvoTec
             try
             {
                 System.Drawing.Icon icon = inIcon;
-                ImageList imageList = new System.Windows.Forms.ImageList();
-                imageList.Images.Add(icon);
-                image = ConvertImage.Convert(imageList.Images[0]);
+                using (ImageList imageList = new System.Windows.Forms.ImageList())
+                {
+                    imageList.Images.Add(icon);
+                    image = ConvertImage.Convert(imageList.Images[0]);
+                }
             }
             catch(Exception e)
             {
