@@ -27,6 +27,7 @@ namespace PelvoTec
             m_itemBoxPath = Path.Combine(m_inFolder, "ItemBox.txt");
             Directory.CreateDirectory(m_evoFolder);
             Directory.CreateDirectory(m_inFolder);
+            GenerateExistItemList();
         }
 
         public String GetOutputPath()
@@ -35,7 +36,7 @@ namespace PelvoTec
         }
 
         /// <summary>
-        /// Loads the item box from the store. Every change reads it first, so it is always current.
+        /// Loads the item box from the store. The constructor does it, and each change saves it.
         /// </summary>
         public void GenerateExistItemList()
         {
@@ -59,7 +60,6 @@ namespace PelvoTec
 
         public void AddItemToDBM(CustomDataObject dataObject)
         {
-            GenerateExistItemList();
             RemoveFiles(dataObject.EntryID);
             File.WriteAllText(Path.Combine(m_inFolder, dataObject.EntryID + m_extension), dataObject.Content);
             if (dataObject.EvoContent != null)
@@ -72,7 +72,6 @@ namespace PelvoTec
 
         public void RemoveItemFromDBM(CustomDataObject dataObject)
         {
-            GenerateExistItemList();
             RemoveEntry(dataObject.EntryID);
             SaveItemBox();
         }
@@ -82,7 +81,6 @@ namespace PelvoTec
         /// </summary>
         public void RemoveItemFromDBM(object item)
         {
-            GenerateExistItemList();
             RemoveEntry((String)item.GetType().InvokeMember("EntryID", BindingFlags.GetProperty, null, item, null));
             SaveItemBox();
         }
@@ -105,7 +103,6 @@ namespace PelvoTec
         /// </summary>
         public void RemoveRuduncyItemInDBM(ref String[] entryIDs, ref int count)
         {
-            GenerateExistItemList();
             List<String> keep = new List<String>(entryIDs).GetRange(0, count);
             foreach (String entryID in new List<String>(m_itemBox.Keys))
             {
