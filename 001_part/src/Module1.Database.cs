@@ -19,7 +19,7 @@ internal partial class Module1
         if (g_pVANetworkProfileDatabase == null)
         {
             g_pVANetworkProfileDatabase = (VANetworkProfileDatabase*) @new((uint) sizeof(VANetworkProfileDatabase));
-            memset((void*) g_pVANetworkProfileDatabase, 0, (uint) sizeof(VANetworkProfileDatabase));
+            memset(g_pVANetworkProfileDatabase, 0, (uint) sizeof(VANetworkProfileDatabase));
             *((int*) ((byte*) g_pVANetworkProfileDatabase + 4)) = 200;
             *((int*) ((byte*) g_pVANetworkProfileDatabase + 0x841c)) = 20;
             ReplacePath(ref g_pcPathofWiFiDatabase, null);
@@ -33,7 +33,7 @@ internal partial class Module1
     {
         if (pcPath != null)
         {
-            delete((void*) pcPath);
+            delete(pcPath);
             pcPath = null;
         }
         if (pcNewPath != null)
@@ -62,10 +62,10 @@ internal partial class Module1
             return;
         }
         string[] lines = new string[nCount];
-        for (int num = 0; num < nCount; num++)
+        for (int index = 0; index < nCount; index++)
         {
-            sbyte* element = (sbyte*) (pElements + (num * nSize));
-            lines[num] = new string(element) + "\t" + new string(element + nTimeOffset);
+            sbyte* element = (sbyte*) (pElements + (index * nSize));
+            lines[index] = new string(element) + "\t" + new string(element + nTimeOffset);
         }
         File.WriteAllLines(new string(pcPath) + ".log", lines);
     }
@@ -78,20 +78,20 @@ internal partial class Module1
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode m_addWiFiProfile(VANetworkProfileDatabase* databasePointer, VAWirelessType* psWiFi)
     {
-        int num = m_queryWiFiProfilePosition(databasePointer, psWiFi);
+        int position = m_queryWiFiProfilePosition(databasePointer, psWiFi);
         _tagEVANetProfileDatabaseReturnCode code;
-        if ((num == -1) && (*((int*) ((byte*) databasePointer + 12)) >= *((int*) ((byte*) databasePointer + 4))))
+        if ((position == -1) && (*((int*) ((byte*) databasePointer + 12)) >= *((int*) ((byte*) databasePointer + 4))))
         {
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_DatabaseFull;
         }
         else
         {
-            if (num == -1)
+            if (position == -1)
             {
-                num = *((int*) ((byte*) databasePointer + 12));
-                *((int*) ((byte*) databasePointer + 12)) = num + 1;
+                position = *((int*) ((byte*) databasePointer + 12));
+                *((int*) ((byte*) databasePointer + 12)) = position + 1;
             }
-            CopyWiFiElement(databasePointer, (VAWirelessType*) ((byte*) databasePointer + 0x10 + (num * 0xa9)), psWiFi);
+            CopyWiFiElement(databasePointer, (VAWirelessType*) ((byte*) databasePointer + 0x10 + (position * 0xa9)), psWiFi);
             WriteWiFiProfileList(databasePointer);
             WriteWiFiProfileLog(databasePointer);
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
@@ -101,15 +101,15 @@ internal partial class Module1
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode m_queryWiFiProfile(VANetworkProfileDatabase* databasePointer, VAWirelessType* psWiFi)
     {
-        int num = m_queryWiFiProfilePosition(databasePointer, psWiFi);
+        int position = m_queryWiFiProfilePosition(databasePointer, psWiFi);
         _tagEVANetProfileDatabaseReturnCode code;
-        if (num == -1)
+        if (position == -1)
         {
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_NotExistInDatabase;
         }
         else
         {
-            CopyWiFiElement(databasePointer, psWiFi, (VAWirelessType*) ((byte*) databasePointer + 0x10 + (num * 0xa9)));
+            CopyWiFiElement(databasePointer, psWiFi, (VAWirelessType*) ((byte*) databasePointer + 0x10 + (position * 0xa9)));
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
         }
         return code;
@@ -129,9 +129,9 @@ internal partial class Module1
         }
         else
         {
-            for (int num = nPos; num > 0; num--)
+            for (int index = nPos; index > 0; index--)
             {
-                SwapWiFiElement(databasePointer, num, num - 1);
+                SwapWiFiElement(databasePointer, index, index - 1);
             }
             WriteWiFiProfileList(databasePointer);
             WriteWiFiProfileLog(databasePointer);
@@ -147,12 +147,12 @@ internal partial class Module1
         {
             return;
         }
-        fread((void*) ((byte*) databasePointer + 12), 4, 1, file);
-        fread((void*) ((byte*) databasePointer + 0x10), 0xa9, (uint) *((int*) ((byte*) databasePointer + 12)), file);
+        fread((byte*) databasePointer + 12, 4, 1, file);
+        fread((byte*) databasePointer + 0x10, 0xa9, (uint) *((int*) ((byte*) databasePointer + 12)), file);
         fclose(file);
-        for (int num = 0; num < *((int*) ((byte*) databasePointer + 12)); num++)
+        for (int index = 0; index < *((int*) ((byte*) databasePointer + 12)); index++)
         {
-            UnscrambleWiFiKey(databasePointer, (VAWirelessType*) ((byte*) databasePointer + 0x10 + (num * 0xa9)));
+            UnscrambleWiFiKey(databasePointer, (VAWirelessType*) ((byte*) databasePointer + 0x10 + (index * 0xa9)));
         }
     }
 
@@ -172,7 +172,7 @@ internal partial class Module1
 
     internal unsafe static void EraseWiFiElement(VANetworkProfileDatabase* databasePointer, int nPos)
     {
-        memset((void*) ((byte*) databasePointer + 0x10 + (nPos * 0xa9)), 0, 0xa9);
+        memset((byte*) databasePointer + 0x10 + (nPos * 0xa9), 0, 0xa9);
     }
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode m_setPathofWWanDatabase(VANetworkProfileDatabase* databasePointer, sbyte* pcPathofWWanDatabase)
@@ -183,20 +183,20 @@ internal partial class Module1
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode m_addWWanProfile(VANetworkProfileDatabase* databasePointer, VAWWanType* psWWan)
     {
-        int num = m_queryWWanProfilePosition(databasePointer, psWWan);
+        int position = m_queryWWanProfilePosition(databasePointer, psWWan);
         _tagEVANetProfileDatabaseReturnCode code;
-        if ((num == -1) && (*((int*) ((byte*) databasePointer + 0x8424)) >= *((int*) ((byte*) databasePointer + 0x841c))))
+        if ((position == -1) && (*((int*) ((byte*) databasePointer + 0x8424)) >= *((int*) ((byte*) databasePointer + 0x841c))))
         {
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_DatabaseFull;
         }
         else
         {
-            if (num == -1)
+            if (position == -1)
             {
-                num = *((int*) ((byte*) databasePointer + 0x8424));
-                *((int*) ((byte*) databasePointer + 0x8424)) = num + 1;
+                position = *((int*) ((byte*) databasePointer + 0x8424));
+                *((int*) ((byte*) databasePointer + 0x8424)) = position + 1;
             }
-            CopyWWanElement(databasePointer, (VAWWanType*) ((byte*) databasePointer + 0x8428 + (num * 0x115)), psWWan);
+            CopyWWanElement(databasePointer, (VAWWanType*) ((byte*) databasePointer + 0x8428 + (position * 0x115)), psWWan);
             WriteWWanProfileList(databasePointer);
             WriteWWanProfileLog(databasePointer);
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
@@ -218,9 +218,9 @@ internal partial class Module1
         }
         else
         {
-            for (int num = nPos; num > 0; num--)
+            for (int index = nPos; index > 0; index--)
             {
-                SwapWWanElement(databasePointer, num, num - 1);
+                SwapWWanElement(databasePointer, index, index - 1);
             }
             WriteWWanProfileList(databasePointer);
             WriteWWanProfileLog(databasePointer);
@@ -236,8 +236,8 @@ internal partial class Module1
         {
             return;
         }
-        fread((void*) ((byte*) databasePointer + 0x8424), 4, 1, file);
-        fread((void*) ((byte*) databasePointer + 0x8428), 0x115, (uint) *((int*) ((byte*) databasePointer + 0x8424)), file);
+        fread((byte*) databasePointer + 0x8424, 4, 1, file);
+        fread((byte*) databasePointer + 0x8428, 0x115, (uint) *((int*) ((byte*) databasePointer + 0x8424)), file);
         fclose(file);
     }
 
@@ -257,6 +257,6 @@ internal partial class Module1
 
     internal unsafe static void EraseWWanElement(VANetworkProfileDatabase* databasePointer, int nPos)
     {
-        memset((void*) ((byte*) databasePointer + 0x8428 + (nPos * 0x115)), 0, 0x115);
+        memset((byte*) databasePointer + 0x8428 + (nPos * 0x115), 0, 0x115);
     }
 }

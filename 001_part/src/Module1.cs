@@ -1,18 +1,11 @@
 using CrtImplementationDetails;
 using System;
-using System.CodeDom;
 using System.Diagnostics;
-using System.Diagnostics.CodeAnalysis;
-using System.Reflection;
-using System.Resources;
 using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
-using System.Runtime.Versioning;
 using System.Security;
-using System.Security.Permissions;
 using System.Threading;
-using System.Xml.Serialization;
 
 internal partial class Module1
 {
@@ -59,7 +52,7 @@ internal partial class Module1
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="_amsg_exit")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern void _amsg_exit(int p0);
+        public static extern void _amsg_exit(int errorNumber);
 
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
@@ -68,16 +61,16 @@ internal partial class Module1
         [DllImport("kernel32", CallingConvention = CallingConvention.StdCall, SetLastError = true, EntryPoint ="Sleep")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern void Sleep(uint p0);
+        public static extern void Sleep(uint milliseconds);
 
-        public static void ThrowModuleLoadException(string p0, Exception p1)
+        public static void ThrowModuleLoadException(string errorMessage, Exception innerException)
         {
-            throw new Exception(p0, p1);
+            throw new Exception(errorMessage, innerException);
         }
 
-        public static void ThrowModuleLoadException(string p0)
+        public static void ThrowModuleLoadException(string errorMessage)
         {
-            throw new Exception(p0);
+            throw new Exception(errorMessage);
         }
 
         public static void ThrowModuleLoadFailure()
@@ -85,15 +78,15 @@ internal partial class Module1
             throw new Exception("The C++ module failed to load.");
         }
 
-        public static void ThrowNestedModuleLoadException(Exception p0, Exception p1)
+        public static void ThrowNestedModuleLoadException(Exception innerException, Exception nestedException)
         {
-            throw new Exception((p1 != null) ? p1.Message : "The C++ module failed to load while handling an earlier failure.", p0);
+            throw new Exception((nestedException != null) ? nestedException.Message : "The C++ module failed to load while handling an earlier failure.", innerException);
         }
 
-        public static void RegisterModuleUninitializer(EventHandler p0)
+        public static void RegisterModuleUninitializer(EventHandler handler)
         {
-            AppDomain.CurrentDomain.DomainUnload += p0;
-            AppDomain.CurrentDomain.ProcessExit += p0;
+            AppDomain.CurrentDomain.DomainUnload += handler;
+            AppDomain.CurrentDomain.ProcessExit += handler;
         }
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="_cexit")]
@@ -104,12 +97,12 @@ internal partial class Module1
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="_encode_pointer")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe void* _encode_pointer(void* p0);
+        public static extern unsafe void* _encode_pointer(void* pointer);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="_decode_pointer")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe void* _decode_pointer(void* p0);
+        public static extern unsafe void* _decode_pointer(void* pointer);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="_encoded_null")]
         [SuppressUnmanagedCodeSecurity]
@@ -119,67 +112,67 @@ internal partial class Module1
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="__FrameUnwindFilter")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
+        public static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* exceptionPointers);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="malloc")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe void* @new(uint p0);
+        public static extern unsafe void* @new(uint size);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="fclose")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe int fclose(_iobuf* p0);
+        public static extern unsafe int fclose(_iobuf* stream);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="fwrite")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe uint fwrite(void* p0, uint p1, uint p2, _iobuf* p3);
+        public static extern unsafe uint fwrite(void* buffer, uint size, uint count, _iobuf* stream);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="free")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe void delete(void* p0);
+        public static extern unsafe void delete(void* pointer);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="fread")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe uint fread(void* p0, uint p1, uint p2, _iobuf* p3);
+        public static extern unsafe uint fread(void* buffer, uint size, uint count, _iobuf* stream);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="memset")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe void* memset(void* p0, int p1, uint p2);
+        public static extern unsafe void* memset(void* destination, int value, uint count);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="fopen")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe _iobuf* fopen(sbyte* p0, sbyte* p1);
+        public static extern unsafe _iobuf* fopen(sbyte* fileName, sbyte* mode);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="strncpy")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe sbyte* strncpy(sbyte* p0, sbyte* p1, uint p2);
+        public static extern unsafe sbyte* strncpy(sbyte* destination, sbyte* source, uint count);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="strcpy")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe sbyte* strcpy(sbyte* p0, sbyte* p1);
+        public static extern unsafe sbyte* strcpy(sbyte* destination, sbyte* source);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="rewind")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe void rewind(_iobuf* p0);
+        public static extern unsafe void rewind(_iobuf* stream);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="strlen")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe uint strlen(sbyte* p0);
+        public static extern unsafe uint strlen(sbyte* text);
 
         [DllImport("msvcrt", CallingConvention = CallingConvention.Cdecl, SetLastError = true, EntryPoint ="strncmp")]
         [SuppressUnmanagedCodeSecurity]
         [MethodImpl(MethodImplOptions.Unmanaged)]
-        public static extern unsafe int strncmp(sbyte* p0, sbyte* p1, uint p2);
+        public static extern unsafe int strncmp(sbyte* first, sbyte* second, uint count);
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsInDllMain()
@@ -314,9 +307,9 @@ internal partial class Module1
     {
         if ((s_appDomainInitialized != 0) && (Interlocked.Exchange(ref s_appDomainUninitialized, 1) == 0))
         {
-            bool flag = Interlocked.Decrement(ref s_domainCount) == 0;
+            bool lastDomain = Interlocked.Decrement(ref s_domainCount) == 0;
             _app_exit_callback();
-            if (flag)
+            if (lastDomain)
             {
                 UninitializeDefaultDomain();
             }
@@ -328,9 +321,9 @@ internal partial class Module1
     {
         try
         {
-            bool flag = Interlocked.Decrement(ref s_domainCount) == 0;
+            bool lastDomain = Interlocked.Decrement(ref s_domainCount) == 0;
             UninitializeAppDomain();
-            if (flag)
+            if (lastDomain)
             {
                 UninitializeDefaultDomain();
             }
@@ -348,7 +341,7 @@ internal partial class Module1
     [DebuggerStepThrough, ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal unsafe static void Initialize(LanguageSupport* supp)
     {
-        bool flag = false;
+        bool domainCounted = false;
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
@@ -360,13 +353,13 @@ internal partial class Module1
             finally
             {
                 Interlocked.Increment(ref s_domainCount);
-                flag = true;
+                domainCounted = true;
             }
             InitializeModule(supp);
         }
         catch (Exception exception)
         {
-            if (flag)
+            if (domainCounted)
             {
                 Cleanup(supp, exception);
             }
@@ -374,11 +367,11 @@ internal partial class Module1
         }
         catch
         {
-            if (flag)
+            if (domainCounted)
             {
                 Cleanup(supp, null);
             }
-            ThrowModuleLoadException(GetExceptionMessage((ExceptionMessageHolder*) supp), (Exception) null);
+            ThrowModuleLoadException(GetExceptionMessage((ExceptionMessageHolder*) supp), null);
         }
     }
 
@@ -396,19 +389,15 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static ExceptionMessageHolder* AllocateExceptionMessageHandle(ExceptionMessageHolder* supp)
     {
-        IntPtr zero = IntPtr.Zero;
         GCHandle handle = GCHandle.Alloc(null);
-        zero = GCHandle.ToIntPtr(handle);
-        *((int*) supp) = (int) zero.ToPointer();
+        *((int*) supp) = (int) GCHandle.ToIntPtr(handle).ToPointer();
         return supp;
     }
 
     [DebuggerStepThrough]
     internal unsafe static void FreeExceptionMessageHandle(ExceptionMessageHolder* supp)
     {
-        GCHandle handle;
-        IntPtr ptr = new IntPtr(*((int*) supp));
-        handle = (GCHandle) ptr;
+        GCHandle handle = (GCHandle) new IntPtr(*((int*) supp));
         handle.Free();
         *((int*) supp) = 0;
     }
@@ -416,16 +405,14 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static ExceptionMessageHolder* CreateExceptionMessage(ExceptionMessageHolder* supp, string msg)
     {
-        IntPtr ptr = new IntPtr(*((int*) supp));
-        GCHandle handle = (GCHandle) ptr;
+        GCHandle handle = (GCHandle) new IntPtr(*((int*) supp));
         handle.Target = msg;
         return supp;
     }
 
     internal unsafe static string GetExceptionMessage(ExceptionMessageHolder* supp)
     {
-        IntPtr ptr = new IntPtr(*((int*) supp));
-        GCHandle handle = (GCHandle) ptr;
+        GCHandle handle = (GCHandle) new IntPtr(*((int*) supp));
         return (string) handle.Target;
     }
 
@@ -434,8 +421,7 @@ internal partial class Module1
     {
         if (s_initContext != null)
         {
-            IntPtr ptr = new IntPtr(s_initContext);
-            return GCHandle.FromIntPtr(ptr);
+            return GCHandle.FromIntPtr(new IntPtr(s_initContext));
         }
         return null;
     }
@@ -536,30 +522,24 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static int _initatexit_m()
     {
-        void* pointer;
-        bool flag = true;
-        int num = 0;
-        if (AcquireInitContext() == flag)
+        int result = 0;
+        if (AcquireInitContext())
         {
-            IntPtr ptr = Marshal.AllocHGlobal(0x80);
-            pointer = _encode_pointer(ptr.ToPointer());
+            void* pointer = _encode_pointer(Marshal.AllocHGlobal(0x80).ToPointer());
             __onexitbegin_m = (delegate*<void>*) pointer;
             __onexitend_m = (delegate*<void>*) pointer;
             __exit_list_size_m = 0x20;
-            num = 1;
+            result = 1;
         }
-        return num;
+        return result;
     }
 
     [DebuggerStepThrough]
     internal unsafe static int _initatexit_app_domain()
     {
-        void* pointer;
-        bool flag = true;
-        if (AcquireInitContext() == flag)
+        if (AcquireInitContext())
         {
-            IntPtr ptr = Marshal.AllocHGlobal(0x80);
-            pointer = _encode_pointer(ptr.ToPointer());
+            void* pointer = _encode_pointer(Marshal.AllocHGlobal(0x80).ToPointer());
             __onexitbegin_app_domain = (delegate*<void>*) pointer;
             __onexitend_app_domain = (delegate*<void>*) pointer;
             __exit_list_size_app_domain = 0x20;
@@ -576,32 +556,22 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal unsafe static void* ResolveMethodHandle(void* methodToken)
     {
-        IntPtr ptr;
-        RuntimeMethodHandle handle;
-        ModuleHandle moduleHandle = GetMyModuleHandle();
-        handle = moduleHandle.ResolveMethodHandle((int) methodToken);
-        ptr = handle.GetFunctionPointer();
-        return (void*) ptr.ToPointer();
+        RuntimeMethodHandle handle = GetMyModuleHandle().ResolveMethodHandle((int) methodToken);
+        return handle.GetFunctionPointer().ToPointer();
     }
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode deinitNetworkProfileDatabase()
     {
-        VANetworkProfileDatabase* databasePointer;
         if ((g_pVANetworkProfileDatabase != null) && (g_unVANetworkProfileDatabaseCount > 0))
         {
             g_unVANetworkProfileDatabaseCount--;
         }
         if ((g_pVANetworkProfileDatabase != null) && (g_unVANetworkProfileDatabaseCount == 0))
         {
-            databasePointer = g_pVANetworkProfileDatabase;
-            if (databasePointer != null)
-            {
-                _Dtor_VANetworkProfileDatabase(databasePointer, 1);
-            }
+            _Dtor_VANetworkProfileDatabase(g_pVANetworkProfileDatabase, 1);
             g_pVANetworkProfileDatabase = null;
         }
-        _tagEVANetProfileDatabaseReturnCode code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
-        return code;
+        return _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
     }
 
     internal unsafe static void* _Dtor_VANetworkProfileDatabase(VANetworkProfileDatabase* databasePointer, uint flags)
@@ -609,10 +579,9 @@ internal partial class Module1
         RemoveLists(databasePointer);
         if ((flags & 1) != 0)
         {
-            delete((void*) databasePointer);
+            delete(databasePointer);
         }
-        void* p_VANetworkProfileDatabase = (void*) databasePointer;
-        return p_VANetworkProfileDatabase;
+        return databasePointer;
     }
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode setSizeofWiFiDatabase(int nSizeofWiFiDatabase)
@@ -715,16 +684,16 @@ internal partial class Module1
 
     internal unsafe static int queryWiFiProfilePosition(VAWirelessType* psWiFi)
     {
-        int num;
+        int position;
         if (g_pVANetworkProfileDatabase != null)
         {
-            num = m_queryWiFiProfilePosition(g_pVANetworkProfileDatabase, psWiFi);
+            position = m_queryWiFiProfilePosition(g_pVANetworkProfileDatabase, psWiFi);
         }
         else
         {
-            num = -1;
+            position = -1;
         }
-        return num;
+        return position;
     }
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode moveWiFiProfiletoPrevious(VAWirelessType* psWiFi)
@@ -883,16 +852,16 @@ internal partial class Module1
 
     internal unsafe static int queryWWanProfilePosition(VAWWanType* psWWan)
     {
-        int num;
+        int position;
         if (g_pVANetworkProfileDatabase != null)
         {
-            num = m_queryWWanProfilePosition(g_pVANetworkProfileDatabase, psWWan);
+            position = m_queryWWanProfilePosition(g_pVANetworkProfileDatabase, psWWan);
         }
         else
         {
-            num = -1;
+            position = -1;
         }
-        return num;
+        return position;
     }
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode moveWWanProfiletoPrevious(VAWWanType* psWWan)
@@ -984,8 +953,7 @@ internal partial class Module1
     {
         ReadWiFiProfileList(databasePointer);
         *((int*) pnNum) = *((int*) ((byte*) databasePointer + 12));
-        _tagEVANetProfileDatabaseReturnCode code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
-        return code;
+        return _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
     }
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode m_queryWiFiProfilebyIndex(VANetworkProfileDatabase* databasePointer, VAWirelessType* psWiFi, uint unIndex)
@@ -1010,15 +978,15 @@ internal partial class Module1
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode m_updateWiFiProfileConnectTime(VANetworkProfileDatabase* databasePointer, VAWirelessType* psWiFi)
     {
-        int num = m_queryWiFiProfilePosition(databasePointer, psWiFi);
+        int position = m_queryWiFiProfilePosition(databasePointer, psWiFi);
         _tagEVANetProfileDatabaseReturnCode code;
-        if (num == -1)
+        if (position == -1)
         {
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_NotExistInDatabase;
         }
         else
         {
-            strncpy((sbyte*) ((byte*) databasePointer + 0x10 + (num * 0xa9) + 0x99), (sbyte*) ((byte*) psWiFi + 0x99), 15);
+            strncpy((sbyte*) ((byte*) databasePointer + 0x10 + (position * 0xa9) + 0x99), (sbyte*) ((byte*) psWiFi + 0x99), 15);
             WriteWiFiProfileList(databasePointer);
             WriteWiFiProfileLog(databasePointer);
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
@@ -1030,11 +998,11 @@ internal partial class Module1
     {
         ReadWiFiProfileList(databasePointer);
         int position = -1;
-        for (int num = 0; num < *((int*) ((byte*) databasePointer + 12)); num++)
+        for (int index = 0; index < *((int*) ((byte*) databasePointer + 12)); index++)
         {
-            if (strncmp((sbyte*) ((byte*) databasePointer + 0x10 + (num * 0xa9) + 0x21), (sbyte*) ((byte*) psWiFi + 0x21), 0x21) == 0)
+            if (strncmp((sbyte*) ((byte*) databasePointer + 0x10 + (index * 0xa9) + 0x21), (sbyte*) ((byte*) psWiFi + 0x21), 0x21) == 0)
             {
-                position = num;
+                position = index;
                 break;
             }
         }
@@ -1051,18 +1019,18 @@ internal partial class Module1
         }
         else
         {
-            int num = m_queryWiFiProfilePosition(databasePointer, psWiFi);
-            if (num == -1)
+            int position = m_queryWiFiProfilePosition(databasePointer, psWiFi);
+            if (position == -1)
             {
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_NotExistInDatabase;
             }
-            else if (num == 0)
+            else if (position == 0)
             {
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
             }
             else
             {
-                SwapWiFiElement(databasePointer, num, num - 1);
+                SwapWiFiElement(databasePointer, position, position - 1);
                 WriteWiFiProfileList(databasePointer);
                 WriteWiFiProfileLog(databasePointer);
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
@@ -1081,18 +1049,18 @@ internal partial class Module1
         }
         else
         {
-            int num = m_queryWiFiProfilePosition(databasePointer, psWiFi);
-            if (num == -1)
+            int position = m_queryWiFiProfilePosition(databasePointer, psWiFi);
+            if (position == -1)
             {
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_NotExistInDatabase;
             }
-            else if (num == *((int*) ((byte*) databasePointer + 12)) - 1)
+            else if (position == *((int*) ((byte*) databasePointer + 12)) - 1)
             {
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
             }
             else
             {
-                SwapWiFiElement(databasePointer, num, num + 1);
+                SwapWiFiElement(databasePointer, position, position + 1);
                 WriteWiFiProfileList(databasePointer);
                 WriteWiFiProfileLog(databasePointer);
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
@@ -1118,9 +1086,9 @@ internal partial class Module1
             }
             else
             {
-                for (int num = position; num < *((int*) ((byte*) databasePointer + 12)) - 1; num++)
+                for (int index = position; index < *((int*) ((byte*) databasePointer + 12)) - 1; index++)
                 {
-                    SwapWiFiElement(databasePointer, num, num + 1);
+                    SwapWiFiElement(databasePointer, index, index + 1);
                 }
                 EraseWiFiElement(databasePointer, *((int*) ((byte*) databasePointer + 12)) - 1);
                 *((int*) ((byte*) databasePointer + 12)) = *((int*) ((byte*) databasePointer + 12)) - 1;
@@ -1134,10 +1102,10 @@ internal partial class Module1
 
     internal unsafe static void CopyWiFiElement(VANetworkProfileDatabase* databasePointer, VAWirelessType* psDestWiFi, VAWirelessType* psSrcWiFi)
     {
-        memset((void*) psDestWiFi, 0, 0x21);
-        memset((void*) ((byte*) psDestWiFi + 0x99), 0, 15);
-        memset((void*) ((byte*) psDestWiFi + 0x21), 0, 0x21);
-        memset((void*) ((byte*) psDestWiFi + 70), 0, 0x41);
+        memset(psDestWiFi, 0, 0x21);
+        memset((byte*) psDestWiFi + 0x99, 0, 15);
+        memset((byte*) psDestWiFi + 0x21, 0, 0x21);
+        memset((byte*) psDestWiFi + 70, 0, 0x41);
         strncpy((sbyte*) psDestWiFi, (sbyte*) psSrcWiFi, 0x21);
         strncpy((sbyte*) ((byte*) psDestWiFi + 0x99), (sbyte*) ((byte*) psSrcWiFi + 0x99), 15);
         strncpy((sbyte*) ((byte*) psDestWiFi + 0x21), (sbyte*) ((byte*) psSrcWiFi + 0x21), 0x21);
@@ -1171,12 +1139,12 @@ internal partial class Module1
             return;
         }
         VAWirelessType sWiFi;
-        fwrite((void*) ((byte*) databasePointer + 12), 4, 1, file);
-        for (int num = 0; num < *((int*) ((byte*) databasePointer + 12)); num++)
+        fwrite((byte*) databasePointer + 12, 4, 1, file);
+        for (int index = 0; index < *((int*) ((byte*) databasePointer + 12)); index++)
         {
-            sWiFi = *((VAWirelessType*) ((byte*) databasePointer + 0x10 + (num * 0xa9)));
+            sWiFi = *((VAWirelessType*) ((byte*) databasePointer + 0x10 + (index * 0xa9)));
             ScrambleWiFiKey(databasePointer, &sWiFi);
-            fwrite((void*) &sWiFi, 0xa9, 1, file);
+            fwrite(&sWiFi, 0xa9, 1, file);
         }
         fclose(file);
     }
@@ -1200,21 +1168,20 @@ internal partial class Module1
     {
         ReadWWanProfileList(databasePointer);
         *((int*) pnNum) = *((int*) ((byte*) databasePointer + 0x8424));
-        _tagEVANetProfileDatabaseReturnCode code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
-        return code;
+        return _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
     }
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode m_queryWWanProfile(VANetworkProfileDatabase* databasePointer, VAWWanType* psWWan)
     {
-        int num = m_queryWWanProfilePosition(databasePointer, psWWan);
+        int position = m_queryWWanProfilePosition(databasePointer, psWWan);
         _tagEVANetProfileDatabaseReturnCode code;
-        if (num == -1)
+        if (position == -1)
         {
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_NotExistInDatabase;
         }
         else
         {
-            CopyWWanElement(databasePointer, psWWan, (VAWWanType*) ((byte*) databasePointer + 0x8428 + (num * 0x115)));
+            CopyWWanElement(databasePointer, psWWan, (VAWWanType*) ((byte*) databasePointer + 0x8428 + (position * 0x115)));
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
         }
         return code;
@@ -1242,15 +1209,15 @@ internal partial class Module1
 
     internal unsafe static _tagEVANetProfileDatabaseReturnCode m_updateWWanProfileConnectTime(VANetworkProfileDatabase* databasePointer, VAWWanType* psWWan)
     {
-        int num = m_queryWWanProfilePosition(databasePointer, psWWan);
+        int position = m_queryWWanProfilePosition(databasePointer, psWWan);
         _tagEVANetProfileDatabaseReturnCode code;
-        if (num == -1)
+        if (position == -1)
         {
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_NotExistInDatabase;
         }
         else
         {
-            strncpy((sbyte*) ((byte*) databasePointer + 0x8428 + (num * 0x115) + 0x106), (sbyte*) ((byte*) psWWan + 0x106), 15);
+            strncpy((sbyte*) ((byte*) databasePointer + 0x8428 + (position * 0x115) + 0x106), (sbyte*) ((byte*) psWWan + 0x106), 15);
             WriteWWanProfileList(databasePointer);
             WriteWWanProfileLog(databasePointer);
             code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
@@ -1262,11 +1229,11 @@ internal partial class Module1
     {
         ReadWWanProfileList(databasePointer);
         int position = -1;
-        for (int num = 0; num < *((int*) ((byte*) databasePointer + 0x8424)); num++)
+        for (int index = 0; index < *((int*) ((byte*) databasePointer + 0x8424)); index++)
         {
-            if (*((int*) ((byte*) databasePointer + 0x8428 + (num * 0x115) + 0x21)) == *((int*) ((byte*) psWWan + 0x21)))
+            if (*((int*) ((byte*) databasePointer + 0x8428 + (index * 0x115) + 0x21)) == *((int*) ((byte*) psWWan + 0x21)))
             {
-                position = num;
+                position = index;
                 break;
             }
         }
@@ -1283,18 +1250,18 @@ internal partial class Module1
         }
         else
         {
-            int num = m_queryWWanProfilePosition(databasePointer, psWWan);
-            if (num == -1)
+            int position = m_queryWWanProfilePosition(databasePointer, psWWan);
+            if (position == -1)
             {
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_NotExistInDatabase;
             }
-            else if (num == 0)
+            else if (position == 0)
             {
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
             }
             else
             {
-                SwapWWanElement(databasePointer, num, num - 1);
+                SwapWWanElement(databasePointer, position, position - 1);
                 WriteWWanProfileList(databasePointer);
                 WriteWWanProfileLog(databasePointer);
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
@@ -1313,18 +1280,18 @@ internal partial class Module1
         }
         else
         {
-            int num = m_queryWWanProfilePosition(databasePointer, psWWan);
-            if (num == -1)
+            int position = m_queryWWanProfilePosition(databasePointer, psWWan);
+            if (position == -1)
             {
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_NotExistInDatabase;
             }
-            else if (num == *((int*) ((byte*) databasePointer + 0x8424)) - 1)
+            else if (position == *((int*) ((byte*) databasePointer + 0x8424)) - 1)
             {
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
             }
             else
             {
-                SwapWWanElement(databasePointer, num, num + 1);
+                SwapWWanElement(databasePointer, position, position + 1);
                 WriteWWanProfileList(databasePointer);
                 WriteWWanProfileLog(databasePointer);
                 code = _tagEVANetProfileDatabaseReturnCode.vaNetProfileDatabase_Success;
@@ -1350,9 +1317,9 @@ internal partial class Module1
             }
             else
             {
-                for (int num = position; num < *((int*) ((byte*) databasePointer + 0x8424)) - 1; num++)
+                for (int index = position; index < *((int*) ((byte*) databasePointer + 0x8424)) - 1; index++)
                 {
-                    SwapWWanElement(databasePointer, num, num + 1);
+                    SwapWWanElement(databasePointer, index, index + 1);
                 }
                 EraseWWanElement(databasePointer, *((int*) ((byte*) databasePointer + 0x8424)) - 1);
                 *((int*) ((byte*) databasePointer + 0x8424)) = *((int*) ((byte*) databasePointer + 0x8424)) - 1;
@@ -1366,17 +1333,17 @@ internal partial class Module1
 
     internal unsafe static void CopyWWanElement(VANetworkProfileDatabase* databasePointer, VAWWanType* psDestWWan, VAWWanType* psSrcWWan)
     {
-        memset((void*) psDestWWan, 0, 0x21);
-        memset((void*) ((byte*) psDestWWan + 0x106), 0, 15);
-        memset((void*) ((byte*) psDestWWan + 0x25), 0, 10);
-        memset((void*) ((byte*) psDestWWan + 0x2f), 0, 0x21);
-        memset((void*) ((byte*) psDestWWan + 80), 0, 30);
-        memset((void*) ((byte*) psDestWWan + 110), 0, 30);
-        memset((void*) ((byte*) psDestWWan + 140), 0, 30);
-        memset((void*) ((byte*) psDestWWan + 170), 0, 30);
-        memset((void*) ((byte*) psDestWWan + 200), 0, 30);
-        memset((void*) ((byte*) psDestWWan + 230), 0, 0x10);
-        memset((void*) ((byte*) psDestWWan + 0xf6), 0, 0x10);
+        memset(psDestWWan, 0, 0x21);
+        memset((byte*) psDestWWan + 0x106, 0, 15);
+        memset((byte*) psDestWWan + 0x25, 0, 10);
+        memset((byte*) psDestWWan + 0x2f, 0, 0x21);
+        memset((byte*) psDestWWan + 80, 0, 30);
+        memset((byte*) psDestWWan + 110, 0, 30);
+        memset((byte*) psDestWWan + 140, 0, 30);
+        memset((byte*) psDestWWan + 170, 0, 30);
+        memset((byte*) psDestWWan + 200, 0, 30);
+        memset((byte*) psDestWWan + 230, 0, 0x10);
+        memset((byte*) psDestWWan + 0xf6, 0, 0x10);
         strncpy((sbyte*) psDestWWan, (sbyte*) psSrcWWan, 0x21);
         strncpy((sbyte*) ((byte*) psDestWWan + 0x106), (sbyte*) ((byte*) psSrcWWan + 0x106), 15);
         *((int*) ((byte*) psDestWWan + 0x21)) = *((int*) ((byte*) psSrcWWan + 0x21));
@@ -1398,8 +1365,8 @@ internal partial class Module1
         {
             return;
         }
-        fwrite((void*) ((byte*) databasePointer + 0x8424), 4, 1, file);
-        fwrite((void*) ((byte*) databasePointer + 0x8428), 0x115, (uint) *((int*) ((byte*) databasePointer + 0x8424)), file);
+        fwrite((byte*) databasePointer + 0x8424, 4, 1, file);
+        fwrite((byte*) databasePointer + 0x8428, 0x115, (uint) *((int*) ((byte*) databasePointer + 0x8424)), file);
         fclose(file);
     }
 }
