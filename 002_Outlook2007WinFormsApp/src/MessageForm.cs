@@ -144,15 +144,13 @@ namespace Outlook2007WinFormsApp {
             StatusProgressBar.PerformStep();
         }
         public void updateMessage(int count, string folderPath) {
-            string trimFolderPath;
             // Paths of up to 50 characters are shown whole. Longer ones are shortened by
             // trimString.
             if(folderPath.Length <= 50) {
                 this.CurrentFolderLabel.Text = found + m_folderNum + folders + "\n" + currentFolder + folderPath;
             }
             else {
-                trimFolderPath = trimString(folderPath);
-                this.CurrentFolderLabel.Text = found + m_folderNum + folders + "\n" + currentFolder + "\\" + trimFolderPath;
+                this.CurrentFolderLabel.Text = found + m_folderNum + folders + "\n" + currentFolder + "\\" + trimString(folderPath);
             }
 
             if(requestedDays != 0) {
@@ -176,18 +174,17 @@ namespace Outlook2007WinFormsApp {
         /// A path with no segment left to replace comes back as its segments, e.g. one long name.
         /// </summary>
         private string trimString(string path) {
-			string pathCopy = path;
             // RemoveEmptyEntries drops the empty piece before a leading backslash, so index 0 is
             // the first real folder name.
-            string[] array = pathCopy.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] segments = path.Split(new char[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
             bool trimComplete = false;
             StringBuilder builder = null;
-            for(int i = 1; i < array.Length; i++) {
-                if(array[i] != "...") {
-                    array[i] = "...";
+            for(int i = 1; i < segments.Length; i++) {
+                if(segments[i] != "...") {
+                    segments[i] = "...";
                     builder = new StringBuilder();
-                    for(int j = 0; j < array.Length; j++) {
-                        builder.Append("\\" + array[j]);
+                    for(int j = 0; j < segments.Length; j++) {
+                        builder.Append("\\" + segments[j]);
                     }
                     
 					if(builder.Length > 50) {
@@ -201,7 +198,7 @@ namespace Outlook2007WinFormsApp {
                     break;
                 }
             }                
-            return (builder != null) ? builder.ToString() : "\\" + String.Join("\\", array);
+            return (builder != null) ? builder.ToString() : "\\" + String.Join("\\", segments);
         }
 
         /// <summary>
