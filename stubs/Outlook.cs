@@ -476,7 +476,6 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class AddressEntry
     {
-        public string ID { get; set; } = Guid.NewGuid().ToString("N").ToUpperInvariant();
         public string Name { get; set; }
         public OlAddressEntryUserType AddressEntryUserType { get; set; }
 

@@ -152,8 +152,7 @@ namespace PelvoTec
                     OlDaysOfWeek dayOfWeek = OlDaysOfWeek.olSunday;
                     while(bloop)
                     {
-                        OlDaysOfWeek enumDayOfWeek = dayOfWeek;
-                        switch(enumDayOfWeek)
+                        switch(dayOfWeek)
                         {
                             case OlDaysOfWeek.olSunday:
                                 if((inRecurPattern.DayOfWeekMask & OlDaysOfWeek.olSunday) > 0)
@@ -628,7 +627,7 @@ namespace PelvoTec
 
                 foreach (AppointmentItem calendarItem in objItems)
                 {
-                    if(checkIsPastItem(calendarItem))
+                    if(checkIsRecentItem(calendarItem))
                     {
 					    // A single shared customDataObject is filled for each item, so
 					    // AddItemToDBM must take what it needs before the next item overwrites it.
@@ -665,29 +664,25 @@ namespace PelvoTec
         }
 
         /// <summary>
-        /// Despite its name, this returns true for items that are recent enough to keep, i.e. End
-        /// is later than now minus pastDays. If the cast or read fails it returns false, and the
-        /// item is treated as old.
+        /// Returns true for items that are recent enough to keep, i.e. End is later than now minus
+        /// pastDays. If the cast or read fails it returns false, and the item is treated as old.
         /// </summary>
-        private bool checkIsPastItem(object Item)
+        private bool checkIsRecentItem(object Item)
         {
             DateTime now = DateTime.Now;
-            bool IsPastItem = false;
+            bool IsRecentItem = false;
 
             try
             {
                 AppointmentItem appointmentItem = (AppointmentItem)Item;
-                DateTime dtEnd;
 
-                dtEnd = appointmentItem.End;
-                
-                if(dtEnd > now.AddDays(-pastDays))
+                if(appointmentItem.End > now.AddDays(-pastDays))
                 {
-                    IsPastItem = true;
+                    IsRecentItem = true;
                 }
                 else
                 {
-                    IsPastItem = false;
+                    IsRecentItem = false;
                 }
             }
             catch(Exception e)
@@ -697,7 +692,7 @@ namespace PelvoTec
                     MessageBox.Show(e.Message);
                 }                
             }
-            return IsPastItem;
+            return IsRecentItem;
         }
         
         /// <summary>
@@ -706,23 +701,20 @@ namespace PelvoTec
         /// </summary>
         public void RemoveCalendarRedundancyItem()
         {
-            object appointmentItem;
-
             try
             {
                 string[] nowEntryIDs = new string[objItems.Count];
                 Array.Clear(nowEntryIDs, 0, nowEntryIDs.Length);
                 int nowEntryIndex = 0;
 
-                foreach (AppointmentItem appointmentTempItem in objItems)
+                foreach (AppointmentItem appointmentItem in objItems)
                 {
-                    appointmentItem = (object) appointmentTempItem;
-                    if(!checkIsPastItem(appointmentItem))
+                    if(!checkIsRecentItem(appointmentItem))
                     {
                         objDBM.RemoveItemFromDBM(appointmentItem);
                         continue;
                     }
-                    nowEntryIDs[nowEntryIndex++] = appointmentTempItem.EntryID;
+                    nowEntryIDs[nowEntryIndex++] = appointmentItem.EntryID;
                 }
 
                 objDBM.RemoveRuduncyItemInDBM(ref nowEntryIDs, ref nowEntryIndex);
@@ -758,7 +750,7 @@ namespace PelvoTec
         {
             try
             {
-                if(checkIsPastItem(Item))
+                if(checkIsRecentItem(Item))
                 {
                     AppointmentItem appointmentItem = (AppointmentItem)Item;
 
@@ -794,7 +786,7 @@ namespace PelvoTec
 
                 objDBM.RemoveItemFromDBM(customDataObject);
 	
-                if(checkIsPastItem(appointmentItem))
+                if(checkIsRecentItem(appointmentItem))
                 {
                     customDataObject.Content            = CreateFormatString(appointmentItem);
                     customDataObject.EvoContent         = CreateEvoFormatString(appointmentItem);

@@ -639,8 +639,7 @@ namespace PelvoTec
             try
             {
 
-                Outlook.AddressList defaultGlobalAddressList = null;
-                defaultGlobalAddressList = app.Session.GetGlobalAddressList();
+                Outlook.AddressList defaultGlobalAddressList = app.Session.GetGlobalAddressList();
 
                 if (defaultGlobalAddressList != null)
                 {
@@ -651,17 +650,14 @@ namespace PelvoTec
                     customDataObject.ItemToExport = 1;
                     customDataObject.bOutputGAL = true;
 
-                    String GALIDString = "";
-
                     foreach( Outlook.AddressEntry adrEntry in defaultGlobalAddressList.AddressEntries )
                     {
-                        GALIDString = adrEntry.ID;
                         // Both local and remote Exchange users produce a full card. Any other
                         // entry type, except distribution lists, is skipped.
                         if (adrEntry.AddressEntryUserType == OlAddressEntryUserType.olExchangeUserAddressEntry ||
                             adrEntry.AddressEntryUserType == OlAddressEntryUserType.olExchangeRemoteUserAddressEntry)
                         {
-                            Outlook.ExchangeUser exchUser = (Outlook.ExchangeUser)adrEntry.GetExchangeUser();
+                            Outlook.ExchangeUser exchUser = adrEntry.GetExchangeUser();
                             sbBuf.Append(CreateGALFormatString(exchUser));
 
                         }
@@ -671,8 +667,7 @@ namespace PelvoTec
                         {
                             sbBuf.Append("BEGIN:VCARD\n");
                             sbBuf.Append("VERSION:2.1\n");
-                            Outlook.ExchangeDistributionList DL;
-                            DL = (Outlook.ExchangeDistributionList)adrEntry.GetExchangeDistributionList();
+                            Outlook.ExchangeDistributionList DL = adrEntry.GetExchangeDistributionList();
 
                             sbBuf.Append("FN:" + DL.Name + "\n");
 

@@ -90,10 +90,9 @@ namespace PelvoTec
 
             try
             {
-                System.Drawing.Icon icon = Properties.Resources.mail;
                 using (ImageList imageList = new System.Windows.Forms.ImageList())
                 {
-                    imageList.Images.Add(icon);
+                    imageList.Images.Add(Properties.Resources.mail);
                     image = ConvertImage.Convert(imageList.Images[0]);
                 }
             }
@@ -110,10 +109,9 @@ namespace PelvoTec
 
             try
             {
-                System.Drawing.Icon icon = inIcon;
                 using (ImageList imageList = new System.Windows.Forms.ImageList())
                 {
-                    imageList.Images.Add(icon);
+                    imageList.Images.Add(inIcon);
                     image = ConvertImage.Convert(imageList.Images[0]);
                 }
             }
