@@ -515,8 +515,6 @@ namespace PelvoTec
 		{
 		    StringBuilder sbFormatStr = new StringBuilder();
 
-		    AppointmentItem appItem;
-
 			try
 			{
 				sbFormatStr.Append("BEGIN:VCALENDAR\n");
@@ -539,8 +537,7 @@ namespace PelvoTec
 						        // and get no event of their own.
 						        if(exceptItem.Deleted == false)
 						        {
-						            appItem = exceptItem.AppointmentItem;
-						            GenerateEventString(appItem, ref sbFormatStr, false);
+						            GenerateEventString(exceptItem.AppointmentItem, ref sbFormatStr, false);
 						        }
 					    }
                     }
@@ -571,8 +568,6 @@ namespace PelvoTec
 		{
 		    StringBuilder sbFormatStr = new StringBuilder();
 
-		    AppointmentItem appItem;
-
 			try
 			{
 				GenerateEvoEventString(inCalendarItem, ref sbFormatStr, true);
@@ -588,8 +583,7 @@ namespace PelvoTec
 					    {
 						        if(exceptItem.Deleted == false)
 						        {
-						            appItem = exceptItem.AppointmentItem;
-						            GenerateEvoEventString(appItem, ref sbFormatStr, false);
+						            GenerateEvoEventString(exceptItem.AppointmentItem, ref sbFormatStr, false);
 						        }
 					    }
                     }
