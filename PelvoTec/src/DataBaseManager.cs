@@ -103,7 +103,7 @@ namespace PelvoTec
         /// </summary>
         public void RemoveRuduncyItemInDBM(ref String[] entryIDs, ref int count)
         {
-            List<String> keep = new List<String>(entryIDs).GetRange(0, count);
+            HashSet<String> keep = new HashSet<String>(new ArraySegment<String>(entryIDs, 0, count));
             foreach (String entryID in new List<String>(m_itemBox.Keys))
             {
                 if (!keep.Contains(entryID))
