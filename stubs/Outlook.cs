@@ -136,11 +136,6 @@ namespace Microsoft.Office.Interop.Outlook
             this.parent = parent;
         }
 
-        public int Count
-        {
-            get { return folders.Count; }
-        }
-
         // The folder's items are of the default folder's kind: mail where none is given.
         public MAPIFolder Add(string Name, object Type = null)
         {
